@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Braveza
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Application
     {
         /// <summary>
