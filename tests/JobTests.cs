@@ -30,11 +30,10 @@ namespace Braveza.Tests
             Assert.IsType<Dashboard>(phone.Top);
             Assert.True(phone.Main.IsVisible);
 
-            phone = new Phone(phone.Folder);
-            phone.Type("username", "anna").Type("password", "wrong").Click("logon");
+            phone = new Phone(phone.Folder).LogOn("wrong");
             phone.Alerted("Incorrect username or password");
             Assert.IsType<Login>(phone.Top);
-            phone.Type("password", "pw").Click("logon");
+            phone.LogOn();
             Assert.IsType<Dashboard>(phone.Top);
         }
 
@@ -134,17 +133,15 @@ namespace Braveza.Tests
             var gallery = Directory.CreateTempSubdirectory().FullName;
             File.WriteAllBytes(Path.Combine(gallery, "ring.jpg"), new byte[] { 1, 2, 3 });
             var phone = new Phone().SignUp().AddFamily("Smith").AddGuest("Ann", "Smith", "Veg", "Alchoholic").AddEvent("Wedding", new DateTime(2026, 6, 1));
-            var events = phone.Menu("Events");
-            phone.Swipe(events.FindByName<RadListView>("ListViewEvents"), AppData.Events.Single(), "Gifts");
-            var page = Assert.IsType<Gifts>(phone.Top);
+            var page = phone.OpenFromEvent<Gifts>("Wedding", "Gifts");
             Assert.Equal("Wedding", page.Title);
             foreach (var amount in new[] { "100", "25", "abc" })
             {
-                phone.Toolbar("Add").Type("Description", amount).Choose("Type", "Cash").Choose("Family", "Smith").Toolbar("Save");
+                phone.AddGift(amount, "Cash", "Smith");
             }
             phone.Alerted("Please enter valid cash amount in description");
             phone.Type("Description", "50").Toolbar("Save");
-            phone.Toolbar("Add").Type("Description", "Necklace").Choose("Type", "Gold").Choose("Guest", "Ann Smith").Toolbar("Save");
+            phone.Toolbar("Add").Type("Description", "Necklace").Choose("Type", "Gold").Choose("Family", "Smith").Choose("Guest", "Ann Smith").Toolbar("Save");
             var list = page.FindByName<RadListView>("ListViewGifts");
             Assert.Equal(new[] { "Cash - 175", "Gold - 1" }, Phone.Headers(list));
             Assert.Equal("4 gifts", Phone.Count(page));
@@ -158,7 +155,7 @@ namespace Braveza.Tests
 
             phone.Swipe(list, page.Items.Single(x => x.Description == "Necklace"), "Add Gift");
             var detail = Assert.IsType<GiftDetail>(phone.Top);
-            Assert.Equal(new[] { "Ann Smith", "Wedding" }, new[] { detail.SelectedGift.Guest.Name, detail.SelectedGift.Event.EventName });
+            Assert.Equal(new[] { "Ann Smith", "Smith", "Wedding" }, new[] { detail.SelectedGift.Guest.Name, detail.SelectedGift.Family.FamilyName, detail.SelectedGift.Event.EventName });
             phone.Type("Description", "Ring").Choose("Type", "Gold");
             var image = phone.Find<StackLayout>(x => x.GestureRecognizers.Count > 0);
             phone.Answer("Via Camera");
@@ -188,16 +185,11 @@ namespace Braveza.Tests
             var phone = new Phone().SignUp().AddFamily("Smith").AddFamily("Brown");
             phone.AddGuest("Ann", "Smith", "Veg", "Alchoholic").AddGuest("Bob", "Smith", "Non-Veg", "Non-Alchoholic").AddGuest("Cid", "Brown", "Veg", "Non-Alchoholic");
             phone.AddEvent("Wedding", new DateTime(2026, 6, 1));
-            var events = phone.Menu("Events");
-            phone.Swipe(events.FindByName<RadListView>("ListViewEvents"), AppData.Events.Single(), "Guests");
-            var page = Assert.IsType<Invites>(phone.Top);
+            var page = phone.OpenFromEvent<Invites>("Wedding", "Guests");
             phone.Toolbar("Add").Toolbar("Save");
             phone.Alerted("Please select guest");
             phone.Choose("Guest", "Ann Smith").Choose("Event", "Wedding").Toolbar("Save");
-            foreach (var guest in new[] { "Bob Smith", "Cid Brown" })
-            {
-                phone.Toolbar("Add").Choose("Guest", guest).Choose("Event", "Wedding").Toolbar("Save");
-            }
+            phone.AddInvite("Bob Smith", "Wedding").AddInvite("Cid Brown", "Wedding");
             var list = page.FindByName<RadListView>("ListViewInvites");
             Assert.Equal(new[] { "Brown - 1", "Smith - 2" }, Phone.Headers(list));
             Assert.Equal("3 invites", Phone.Count(page));
@@ -214,6 +206,7 @@ namespace Braveza.Tests
             Assert.Equal("2 invites", Phone.Count(page));
             phone.Swipe(list, page.Items.Single(x => x.GuestName == "Ann Smith"), "Gifts");
             Assert.IsType<Gifts>(phone.Top);
+            Assert.Equal("Ann Smith", Assert.IsType<GiftDetail>(phone.Toolbar("Add").Top).SelectedGift.Guest.Name);
 
             new Phone(phone.Folder);
             Assert.Equal(new[] { "Ann Smith", "Cid Brown" }, AppData.Invites.Select(x => x.GuestName).OrderBy(x => x));

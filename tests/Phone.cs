@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Braveza.Droid;
+using Braveza.Helpers;
 using Braveza.Views;
 using Telerik.XamarinForms.DataControls;
 using Xamarin.Forms;
@@ -39,6 +40,11 @@ namespace Braveza.Tests
         public Phone SignUp()
         {
             return Type("username", "anna").Type("password", "pw").Type("confirm password", "pw").Click("create account");
+        }
+
+        public Phone LogOn(string password = "pw")
+        {
+            return Type("username", "anna").Type("password", password).Click("logon");
         }
 
         public Phone AddEvent(string name, DateTime date)
@@ -103,6 +109,26 @@ namespace Braveza.Tests
             var list = Find<ListView>(x => true, Dashboard.Master);
             list.NotifyRowTapped(Dashboard.MenuItems.IndexOf(Dashboard.MenuItems.Single(x => x.Title == title)), null);
             return Dashboard.Detail;
+        }
+
+        public Phone AddGift(string description, string type, string family)
+        {
+            return Toolbar("Add").Type("Description", description).Choose("Type", type).Choose("Family", family).Toolbar("Save");
+        }
+
+        public Phone AddInvite(string guest, string eventName)
+        {
+            return Toolbar("Add").Choose("Guest", guest).Choose("Event", eventName).Toolbar("Save");
+        }
+
+        /// <summary>
+        /// Opens the page that a swipe label of an event's row on the Events page opens.
+        /// </summary>
+        public T OpenFromEvent<T>(string eventName, string label) where T : Page
+        {
+            Main.PopToRootAsync();
+            Swipe(Menu("Events").FindByName<RadListView>("ListViewEvents"), AppData.Events.Single(x => x.EventName == eventName), label);
+            return (T)Top;
         }
 
         /// <summary>
