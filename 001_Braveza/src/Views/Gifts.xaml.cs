@@ -69,7 +69,7 @@ namespace Braveza.Views
             }
         }
 
-        private ObservableCollection<Gift> _items;
+        private ObservableCollection<Gift> _items = new ObservableCollection<Gift>();
         public ObservableCollection<Gift> Items
         {
             get => _items;
@@ -89,19 +89,19 @@ namespace Braveza.Views
                     // With a guest chosen, the list includes the guest's own gifts and any gift
                     // recorded for the guest's family.
                     Items = new ObservableCollection<Gift>(AppData.Gifts.Where(x =>
-                        x.Event == SelectedEvent && (x.GuestId == _selectedGuest.Id || x.FamilyId == _selectedGuest.FamilyId)));
+                        x.EventId == SelectedEvent.Id && (x.GuestId == _selectedGuest.Id || x.FamilyId == _selectedGuest.FamilyId)));
                 }
                 else
                 {
                     Items = new ObservableCollection<Gift>(AppData.Gifts.Where(x =>
-                        x.Event == SelectedEvent));
+                        x.EventId == SelectedEvent.Id));
                 }
               
                 // Uses "gift" for exactly one item and "gifts" otherwise, including zero.
                 LabelCount.Text = Items.Count == 1 ? $"{Items.Count} gift" : $"{Items.Count} gifts";
             }
 
-            // With no event selected, Items is not rebuilt and may still be null on first load.
+            // With no event selected, Items is not rebuilt and keeps its rows, none on first load.
             if (Items == null)
             {
                 return;
@@ -182,7 +182,7 @@ namespace Braveza.Views
             // labels.
             Items.Add(selectedGift);
 
-            AppData.Gifts = Items.ToList();
+            AppData.Gifts = AppData.Gifts.Where(x => x.Id != selectedGift.Id).Append(selectedGift).ToList();
 
             SortCollection();
         }
@@ -221,7 +221,7 @@ namespace Braveza.Views
 
             App.GiftRepository.Delete(gift);
             Items.Remove(gift);
-            AppData.Gifts = Items.ToList();
+            AppData.Gifts = AppData.Gifts.Where(x => x.Id != gift.Id).ToList();
 
             SortCollection();
 

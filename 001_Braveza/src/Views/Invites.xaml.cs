@@ -83,6 +83,17 @@ namespace Braveza.Views
         /// </summary>
         private void SortCollection()
         {
+            // With no event selected, Items keeps whatever it held and the count label is left
+            // unchanged.
+            if (SelectedEvent != null)
+            {
+                // Items is replaced by invites of the selected event only, matched by its Id,
+                // before the grouping labels below are written on them.
+                Items = new ObservableCollection<Invite>(AppData.Invites.Where(x => x.EventId == SelectedEvent.Id));
+                // Singular only for exactly 1; zero reads "0 invites".
+                LabelCount.Text = Items.Count == 1 ? $"{Items.Count} invite" : $"{Items.Count} invites";
+            }
+
             ObservableCollection<GroupingCollection<string, Invite>> grouper;
             // Any value other than "Alchohol" or "Food Preference", including null, falls through
             // to grouping by family name. The case strings must match the picker's x:String items
@@ -116,8 +127,7 @@ namespace Braveza.Views
                     break;
             }
 
-            // Grouping counts here come from Items as it stands before the event filter at the end
-            // of this method is applied.
+            // Grouping counts here come from the selected event's invites.
             _itemsGrouped = grouper;
 
             // Cleared first so only one group descriptor is ever active; adding without clearing
@@ -164,17 +174,6 @@ namespace Braveza.Views
                     break;
             }
 
-
-            // With no event selected, Items keeps whatever it held and the count label is left
-            // unchanged.
-            if (SelectedEvent != null)
-            {
-                // Items is replaced by invites of the selected event only, compared by reference.
-                // The grouping labels above were written on the earlier Items instances.
-                Items = new ObservableCollection<Invite>(AppData.Invites.Where(x => x.Event == SelectedEvent));
-                // Singular only for exactly 1; zero reads "0 invites".
-                LabelCount.Text = Items.Count == 1 ? $"{Items.Count} invite" : $"{Items.Count} invites";
-            }
         }
 
         private void AddGiftOnClicked(object sender, EventArgs e)
@@ -200,9 +199,8 @@ namespace Braveza.Views
             else App.InviteRepository.Add(selectedGift);
 
             Items.Add(selectedGift);
-            // AppData.Invites is replaced with the current Items, which may already be limited to
-            // the selected event.
-            AppData.Invites = Items.ToList();
+            // Only this invite is added or replaced in AppData.Invites, which holds every event's.
+            AppData.Invites = AppData.Invites.Where(x => x.Id != selectedGift.Id).Append(selectedGift).ToList();
 
             SortCollection();
         }
@@ -247,7 +245,7 @@ namespace Braveza.Views
             App.InviteRepository.Delete(invite);
 
             Items.Remove(invite);
-            AppData.Invites = Items.ToList();
+            AppData.Invites = AppData.Invites.Where(x => x.Id != invite.Id).ToList();
             SortCollection();
 
             // Closes the swipe panel after the action.
