@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Braveza.Details;
-using Braveza.Enums;
 using Braveza.Helpers;
 using Braveza.Models;
 using Braveza.Views;
