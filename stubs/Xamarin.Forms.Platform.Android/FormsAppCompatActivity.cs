@@ -56,26 +56,31 @@ namespace Xamarin.Forms.Platform.Android
 
         /// <summary>
         /// Marks the element and all below it as shown on the platform, and watches the
-        /// NavigationPages among them for pushed pages.
+        /// NavigationPages among them for pushed pages. An element may be reached more than once
+        /// (the application reports every descendant of an added page too), so this is idempotent.
         /// </summary>
-        private static void Enable(Element element)
+        private static void Enable(Element root)
         {
-            if (element is VisualElement visualElement)
+            foreach (var element in new[] { root }.Concat(root.Descendants()))
             {
-                visualElement.IsPlatformEnabled = true;
-            }
-            if (element is NavigationPage navigationPage)
-            {
-                navigationPage.Pushed += (sender, e) =>
+                if (element is VisualElement visualElement)
                 {
-                    Enable(e.Page);
-                    Show(e.Page);
-                };
+                    visualElement.IsPlatformEnabled = true;
+                }
+                if (element is NavigationPage navigationPage)
+                {
+                    navigationPage.Pushed -= OnPushed;
+                    navigationPage.Pushed += OnPushed;
+                }
             }
-            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
-            {
-                Enable(child);
-            }
+        }
+
+        /// <summary>
+        /// A pushed page is already marked as shown: the application reports it as added first.
+        /// </summary>
+        private static void OnPushed(object sender, NavigationEventArgs e)
+        {
+            Show(e.Page);
         }
 
         private static void Show(Page page)
