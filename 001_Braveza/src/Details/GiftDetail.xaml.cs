@@ -147,7 +147,7 @@ namespace Braveza.Details
                         file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                         {
                             Directory = "braveza",
-                            Name = $"{fileName} _{DateTime.Now}.jpg",
+                            Name = $"{fileName} _{DateTime.Now:yyyyMMdd_HHmmss}.jpg",
                             SaveToAlbum = false,
                             MaxWidthHeight = 600
                         });
@@ -171,12 +171,14 @@ namespace Braveza.Details
 
                 // Re-reads the whole picked image into memory and stores it as Base64 in
                 // ImageString. The Image control in the page binds ImagePath, not this string.
-                var imageBytes = await GetBytesFromImage(imageSource);
-                MemoryStream ms = new MemoryStream();
-                imageBytes.CopyTo(ms);
-                byte[] streamArray = ms.ToArray();
+                using (var imageBytes = await GetBytesFromImage(imageSource))
+                using (MemoryStream ms = new MemoryStream())
+                {
+                    imageBytes.CopyTo(ms);
+                    byte[] streamArray = ms.ToArray();
 
-                SelectedGift.ImageString = Convert.ToBase64String(streamArray);
+                    SelectedGift.ImageString = Convert.ToBase64String(streamArray);
+                }
             }
             else
             {
