@@ -158,13 +158,13 @@ namespace Braveza.Tests
             phone.Type("Description", "Ring").Choose("Type", "Gold");
             var image = phone.Find<StackLayout>(x => x.GestureRecognizers.Count > 0);
             phone.Answer("Via Camera");
-            ((TapGestureRecognizer)image.GestureRecognizers.Single()).SendTapped(image);
+            phone.Tap(image);
             phone.Alerted(":( No camera available.");
             try
             {
                 Environment.SetEnvironmentVariable("MEDIA_GALLERY", gallery);
                 phone.Answer("Via Gallery");
-                ((TapGestureRecognizer)image.GestureRecognizers.Single()).SendTapped(image);
+                phone.Tap(image);
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => detail.SelectedGift.ImageString != null, 5000));
             }
             finally

@@ -138,7 +138,11 @@ namespace Braveza.Tests
         {
             var content = (View)list.ItemSwipeContentTemplate.CreateContent();
             content.BindingContext = row;
-            var target = Find<Label>(x => x.Text == label, content);
+            Tap(Find<Label>(x => x.Text == label, content));
+        }
+
+        public void Tap(View target)
+        {
             ((TapGestureRecognizer)target.GestureRecognizers.Single()).SendTapped(target);
         }
 
