@@ -14,13 +14,13 @@ namespace Braveza.Details
         /// Same as the event page: the XAML binds to SelectedFamily on this page, so edits write
         /// straight into this family.
         /// </summary>
-        private Family _selectedEvent;
+        private Family _selectedFamily;
         public Family SelectedFamily
         {
-            get { return _selectedEvent; }
+            get { return _selectedFamily; }
             set
             {
-                _selectedEvent = value;
+                _selectedFamily = value;
                 OnPropertyChanged(nameof(SelectedFamily));
             }
         }

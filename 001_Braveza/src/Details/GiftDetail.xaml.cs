@@ -100,17 +100,17 @@ namespace Braveza.Details
                 // Looks for the gift list either directly on the navigation stack or as the Detail
                 // of a Dashboard root. If neither is found, the gift is not added, but the page
                 // still pops.
-                var galleryPage = Navigation.NavigationStack.FirstOrDefault(x => x is Views.Gifts);
-                if (galleryPage == null)
+                var giftsPage = Navigation.NavigationStack.FirstOrDefault(x => x is Views.Gifts);
+                if (giftsPage == null)
                 {
                     var rootPage = Navigation.NavigationStack.FirstOrDefault(x => x is Views.Dashboard) as Views.Dashboard;
                     if (rootPage?.Detail is Views.Gifts)
                     {
-                        galleryPage = rootPage.Detail;
+                        giftsPage = rootPage.Detail;
                     }
                 }
 
-                ((Views.Gifts) galleryPage)?.AddToCollection(SelectedGift);
+                ((Views.Gifts) giftsPage)?.AddToCollection(SelectedGift);
                 await Navigation.PopAsync();
             }
             else
@@ -171,10 +171,10 @@ namespace Braveza.Details
 
                 // Re-reads the whole picked image into memory and stores it as Base64 in
                 // ImageString. The Image control in the page binds ImagePath, not this string.
-                using (var imageBytes = await GetBytesFromImage(imageSource))
+                using (var imageStream = await GetStreamFromImage(imageSource))
                 using (MemoryStream ms = new MemoryStream())
                 {
-                    imageBytes.CopyTo(ms);
+                    imageStream.CopyTo(ms);
                     byte[] streamArray = ms.ToArray();
 
                     SelectedGift.ImageString = Convert.ToBase64String(streamArray);
@@ -191,7 +191,7 @@ namespace Braveza.Details
         /// holds for the FromStream source built above. With a null source, or no Stream delegate,
         /// the completion source is never completed, and reading Result would block forever.
         /// </summary>
-        private async Task<Stream> GetBytesFromImage(ImageSource imageSource)
+        private async Task<Stream> GetStreamFromImage(ImageSource imageSource)
         {
             TaskCompletionSource<Stream> tcs = new TaskCompletionSource<Stream>();
 

@@ -25,23 +25,23 @@ namespace Braveza.Helpers
             // password and salt.
             byte[] derivedKey = CreateDerivedKey(password, salt);
 
-            SymmetricKeyAlgorithmProvider nativeObj = WinRTCrypto.SymmetricKeyAlgorithmProvider.OpenAlgorithm(
+            SymmetricKeyAlgorithmProvider provider = WinRTCrypto.SymmetricKeyAlgorithmProvider.OpenAlgorithm(
                                                         SymmetricAlgorithm.AesCbcPkcs7);
-            ICryptographicKey pcl = nativeObj.CreateSymmetricKey(derivedKey);
+            ICryptographicKey key = provider.CreateSymmetricKey(derivedKey);
             // No IV is passed, so equal plain text under one key gives equal cipher text.
-            return WinRTCrypto.CryptographicEngine.Encrypt(pcl, Encoding.UTF8.GetBytes(data));
+            return WinRTCrypto.CryptographicEngine.Encrypt(key, Encoding.UTF8.GetBytes(data));
         }
 
         public static string DecryptAes(byte[] data, string password, byte[] salt)
         {
             byte[] derivedKey = CreateDerivedKey(password, salt);
 
-            SymmetricKeyAlgorithmProvider nativeObj = WinRTCrypto.SymmetricKeyAlgorithmProvider.OpenAlgorithm(
+            SymmetricKeyAlgorithmProvider provider = WinRTCrypto.SymmetricKeyAlgorithmProvider.OpenAlgorithm(
                                                         SymmetricAlgorithm.AesCbcPkcs7);
-            ICryptographicKey pcl = nativeObj.CreateSymmetricKey(derivedKey);
+            ICryptographicKey key = provider.CreateSymmetricKey(derivedKey);
             // Wrong password or salt usually fails padding and throws rather than returning text.
-            var encryptedData = WinRTCrypto.CryptographicEngine.Decrypt(pcl, data);
-            return Encoding.UTF8.GetString(encryptedData, 0, encryptedData.Length);
+            var decryptedData = WinRTCrypto.CryptographicEngine.Decrypt(key, data);
+            return Encoding.UTF8.GetString(decryptedData, 0, decryptedData.Length);
         }
     }
 }

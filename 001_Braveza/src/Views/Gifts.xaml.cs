@@ -194,22 +194,22 @@ namespace Braveza.Views
 
         private void ItemTapped(object sender, ItemTapEventArgs e)
         {
-            if (e.Item is Gift obj)
+            if (e.Item is Gift gift)
             {
                 // The detail page gets a new Gift with the same values, so edits do not touch the
                 // listed item until they come back through AddToCollection.
                 Navigation.PushAsync(new GiftDetail(new Gift
                 {
-                    Guest = obj.Guest, 
-                    Event = obj.Event, 
-                    Family = obj.Family, 
-                    Description = obj.Description, 
-                    FamilyId = obj.FamilyId, 
-                    GuestId = obj.GuestId, 
-                    Id = obj.Id, 
-                    EventId = obj.EventId, 
-                    GiftType = obj.GiftType, 
-                    ImageString = obj.ImageString
+                    Guest = gift.Guest, 
+                    Event = gift.Event, 
+                    Family = gift.Family, 
+                    Description = gift.Description, 
+                    FamilyId = gift.FamilyId, 
+                    GuestId = gift.GuestId, 
+                    Id = gift.Id, 
+                    EventId = gift.EventId, 
+                    GiftType = gift.GiftType, 
+                    ImageString = gift.ImageString
                 }));
             }
         }
@@ -251,12 +251,12 @@ namespace Braveza.Views
         private bool Filter(object arg)
         {
             var query = SearchBarText.Text.Trim().ToLower();
-            var list = (Gift)arg;
+            var gift = (Gift)arg;
 
             // Matches on Description or FamilyName, ignoring case. Gifts where both are blank
             // never match.
-            return !string.IsNullOrWhiteSpace(list.Description) && list.Description.ToLower().Contains(query) ||
-                   !string.IsNullOrWhiteSpace(list.FamilyName) && list.FamilyName.ToLower().Contains(query);
+            return !string.IsNullOrWhiteSpace(gift.Description) && gift.Description.ToLower().Contains(query) ||
+                   !string.IsNullOrWhiteSpace(gift.FamilyName) && gift.FamilyName.ToLower().Contains(query);
         }
 
         private void SearchBarTextOnTextChanged(object sender, TextChangedEventArgs e)

@@ -178,8 +178,8 @@ namespace Braveza.Views
 
         private void AddGiftOnClicked(object sender, EventArgs e)
         {
-            Invite newGift = new Invite();
-            Navigation.PushAsync(new Details.InviteDetail(newGift));
+            Invite newInvite = new Invite();
+            Navigation.PushAsync(new Details.InviteDetail(newInvite));
         }
 
         /// <summary>
@@ -187,20 +187,20 @@ namespace Braveza.Views
         /// updated and its old instance dropped from Items so it is not listed twice. Otherwise the
         /// invite is inserted as new.
         /// </summary>
-        public void AddToCollection(Invite selectedGift)
+        public void AddToCollection(Invite selectedInvite)
         {
-            if (selectedGift.Id > 0)
+            if (selectedInvite.Id > 0)
             {
-                var existingGift = Items.FirstOrDefault(x => x.Id == selectedGift.Id);
-                if (existingGift != null) Items.Remove(existingGift);
+                var existingInvite = Items.FirstOrDefault(x => x.Id == selectedInvite.Id);
+                if (existingInvite != null) Items.Remove(existingInvite);
 
-                App.InviteRepository.Update(selectedGift);
+                App.InviteRepository.Update(selectedInvite);
             }
-            else App.InviteRepository.Add(selectedGift);
+            else App.InviteRepository.Add(selectedInvite);
 
-            Items.Add(selectedGift);
+            Items.Add(selectedInvite);
             // Only this invite is added or replaced in AppData.Invites, which holds every event's.
-            AppData.Invites = AppData.Invites.Where(x => x.Id != selectedGift.Id).Append(selectedGift).ToList();
+            AppData.Invites = AppData.Invites.Where(x => x.Id != selectedInvite.Id).Append(selectedInvite).ToList();
 
             SortCollection();
         }
@@ -217,22 +217,22 @@ namespace Braveza.Views
 
         private void ItemTapped(object sender, ItemTapEventArgs e)
         {
-            if (e.Item is Invite gift)
+            if (e.Item is Invite invite)
             {
                 // A copy is passed so edits on the detail page do not change the listed instance
                 // until saved through AddToCollection. Guest and Event are shared references, not
                 // copies.
                 Navigation.PushAsync(new Details.InviteDetail(new Invite
                 {
-                    Id = gift.Id,
-                    FoodPrederence = gift.FoodPrederence,
-                    Alchohol = gift.Alchohol,
-                    Guest = gift.Guest,
-                    Event = gift.Event,
-                    Description = gift.Description,
-                    FamilyName = gift.FamilyName,
-                    GuestId = gift.GuestId,
-                    EventId = gift.EventId
+                    Id = invite.Id,
+                    FoodPrederence = invite.FoodPrederence,
+                    Alchohol = invite.Alchohol,
+                    Guest = invite.Guest,
+                    Event = invite.Event,
+                    Description = invite.Description,
+                    FamilyName = invite.FamilyName,
+                    GuestId = invite.GuestId,
+                    EventId = invite.EventId
                 }));
             }
         }
