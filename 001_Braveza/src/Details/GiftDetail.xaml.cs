@@ -129,7 +129,7 @@ namespace Braveza.Details
                 // IsValid has already ensured that Family or Guest is set, so the Guest fallback
                 // here has a value. Family wins when both are chosen.
                 string fileName = SelectedGift.Family != null ? SelectedGift.Family.FamilyName : SelectedGift.Guest.Name;
-                var file = (MediaFile) null;
+                MediaFile file = null;
 
                 // Cancel, dismissing the sheet, or any other result leaves file null, and the
                 // method returns below without changing the gift.
@@ -175,9 +175,7 @@ namespace Braveza.Details
                 using (MemoryStream ms = new MemoryStream())
                 {
                     imageStream.CopyTo(ms);
-                    byte[] streamArray = ms.ToArray();
-
-                    SelectedGift.ImageString = Convert.ToBase64String(streamArray);
+                    SelectedGift.ImageString = Convert.ToBase64String(ms.ToArray());
                 }
             }
             else
@@ -200,8 +198,7 @@ namespace Braveza.Details
                 var streamImage = (StreamImageSource) imageSource;
                 if (streamImage.Stream != null)
                 {
-                    var cancellationToken = System.Threading.CancellationToken.None;
-                    await streamImage.Stream(cancellationToken).ContinueWith(t =>
+                    await streamImage.Stream(System.Threading.CancellationToken.None).ContinueWith(t =>
                     {
                         if (t.Status == TaskStatus.RanToCompletion)
                             tcs.SetResult(t.Result);

@@ -28,9 +28,7 @@ namespace Braveza.Repositories
         public List<Event> GetAll()
         {
             // Newest events come first; ordering runs on stored ticks.
-            var response = _connection.Table<Event>().OrderByDescending(x => x.DateOfEvent).ToList();
-
-            return response;
+            return _connection.Table<Event>().OrderByDescending(x => x.DateOfEvent).ToList();
         }
         public string StatusMessage { get; set; }
     }

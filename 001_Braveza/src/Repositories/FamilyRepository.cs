@@ -26,9 +26,7 @@ namespace Braveza.Repositories
         public List<Family> GetAll()
         {
             // Families are listed alphabetically by name for pickers and lists.
-            var response = _connection.Table<Family>().OrderBy(x=>x.FamilyName).ToList();
-
-            return response;
+            return _connection.Table<Family>().OrderBy(x=>x.FamilyName).ToList();
         }
         public string StatusMessage { get; set; }
     }

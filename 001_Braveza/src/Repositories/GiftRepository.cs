@@ -41,7 +41,6 @@ namespace Braveza.Repositories
 
         public List<Gift> GetAll()
         {
-            List<Gift> gifts = new List<Gift>();
             // Family, Guest and Event are not stored columns, so they are rebuilt from the cached
             // AppData lists; those lists must be loaded first.
             List<Gift> giftList = _connection.Table<Gift>().ToList();
@@ -58,10 +57,9 @@ namespace Braveza.Repositories
                 }
                 // Event stays null if the cached event list no longer holds that id.
                 gift.Event = AppData.Events.FirstOrDefault(x => x.Id == gift.EventId);
-                gifts.Add(gift);
             }
 
-            return gifts.OrderBy(x =>x.Description).ToList();
+            return giftList.OrderBy(x =>x.Description).ToList();
         }
 
         public string StatusMessage { get; set; }

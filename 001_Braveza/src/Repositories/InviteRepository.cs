@@ -41,7 +41,6 @@ namespace Braveza.Repositories
         }
         public List<Invite> GetAll()
         {
-            List<Invite> invites = new List<Invite>();
             // Guest and Event are rebuilt from the AppData caches, so guests and events must be
             // loaded before invites.
             List<Invite> inviteList = _connection.Table<Invite>().ToList();
@@ -53,9 +52,8 @@ namespace Braveza.Repositories
                     invite.Guest = AppData.Guests.FirstOrDefault(x => x.Id == invite.GuestId);
                 }
                 invite.Event = AppData.Events.FirstOrDefault(x => x.Id == invite.EventId);
-                invites.Add(invite);
             }
-            return invites.OrderBy(x=>x.Description).ToList();
+            return inviteList.OrderBy(x=>x.Description).ToList();
         }
     }
 }

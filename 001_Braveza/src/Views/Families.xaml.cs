@@ -99,8 +99,7 @@ namespace Braveza.Views
                 }));
 
             // Remove highlight
-            var list = (ListView)sender;
-            list.SelectedItem = null;
+            ((ListView)sender).SelectedItem = null;
         }
     }
 }
