@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using Braveza.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -14,8 +15,8 @@ namespace Braveza.Views
         /// Backing store for the menu list bound by ListViewMenuItems; the page is its own
         /// BindingContext, so the XAML binding resolves to this property.
         /// </summary>
-        private System.Collections.ObjectModel.ObservableCollection<DashboardMenuItem> _menuItems;
-        public System.Collections.ObjectModel.ObservableCollection<DashboardMenuItem> MenuItems
+        private ObservableCollection<DashboardMenuItem> _menuItems;
+        public ObservableCollection<DashboardMenuItem> MenuItems
         {
             get
             {
@@ -37,7 +38,7 @@ namespace Braveza.Views
             // Each page is created once here and reused on every tap, so a page keeps its state
             // between visits. Ids repeat, so nothing should look items up by Id.
             MenuItems =
-                new System.Collections.ObjectModel.ObservableCollection<DashboardMenuItem>(new[]
+                new ObservableCollection<DashboardMenuItem>(new[]
                 {
                     new DashboardMenuItem { Id = 1, Title = "Events", TargetType = new Events()},
                     new DashboardMenuItem { Id = 2, Title = "Families",TargetType = new Families() },

@@ -15,7 +15,7 @@ namespace Braveza.Views
     {
         private ObservableCollection<GroupingCollection<string, Family>> _itemsGrouped;
 
-        public ObservableCollection<Models.Family> Items { get; set; }
+        public ObservableCollection<Family> Items { get; set; }
 
         public ObservableCollection<GroupingCollection<string, Family>> ItemsGrouped
         {

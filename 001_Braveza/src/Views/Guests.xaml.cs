@@ -1,6 +1,7 @@
 using Braveza.Details;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using Braveza.Helpers;
 using Braveza.Models;
@@ -12,12 +13,12 @@ namespace Braveza.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Guests : ContentPage
     {
-        private System.Collections.ObjectModel.ObservableCollection<GroupingCollection<string, Models.Guest>> _itemsGrouped;
+        private ObservableCollection<GroupingCollection<string, Guest>> _itemsGrouped;
 
         // Public properties
         public string GroupBy { get; set; }
-        public System.Collections.ObjectModel.ObservableCollection<Models.Guest> Items { get; set; }
-        public System.Collections.ObjectModel.ObservableCollection<GroupingCollection<string, Models.Guest>> ItemsGrouped
+        public ObservableCollection<Guest> Items { get; set; }
+        public ObservableCollection<GroupingCollection<string, Guest>> ItemsGrouped
         {
             get => _itemsGrouped;
             set
@@ -35,7 +36,7 @@ namespace Braveza.Views
 
             GroupBy = "Family";
 
-            Items = new System.Collections.ObjectModel.ObservableCollection<Models.Guest>(AppData.Guests);
+            Items = new ObservableCollection<Guest>(AppData.Guests);
 
             SortCollection();
         }
@@ -43,7 +44,7 @@ namespace Braveza.Views
         private void SortCollection()
         {
             // Create grouped list
-            IEnumerable<GroupingCollection<string, Models.Guest>> sortedList;
+            IEnumerable<GroupingCollection<string, Guest>> sortedList;
             // These case strings must match the Picker items in Guests.xaml exactly, spelling
             // included. Any other value, null too, falls through to grouping by family.
             switch (GroupBy)
@@ -52,24 +53,24 @@ namespace Braveza.Views
                     // Sorting by Id before GroupBy orders the groups by their lowest guest Id and
                     // keeps guests within each group in Id order, because GroupBy keeps first-seen
                     // order.
-                    sortedList = Items.OrderBy(item => item.Id).GroupBy(item => item.Alchohol).Select(itemGroup => new GroupingCollection<string, Models.Guest>(itemGroup.Key, itemGroup));
+                    sortedList = Items.OrderBy(item => item.Id).GroupBy(item => item.Alchohol).Select(itemGroup => new GroupingCollection<string, Guest>(itemGroup.Key, itemGroup));
                     break;
                 case "Food Preference":
-                    sortedList = Items.OrderBy(item => item.Id).GroupBy(item => item.FoodPrederence).Select(itemGroup => new GroupingCollection<string, Models.Guest>(itemGroup.Key, itemGroup));
+                    sortedList = Items.OrderBy(item => item.Id).GroupBy(item => item.FoodPrederence).Select(itemGroup => new GroupingCollection<string, Guest>(itemGroup.Key, itemGroup));
                     break;
                 default:
                     // Group by family
-                    sortedList = Items.OrderBy(item => item.Id).GroupBy(item => item.Family.FamilyName).Select(itemGroup => new GroupingCollection<string, Models.Guest>(itemGroup.Key, itemGroup));
+                    sortedList = Items.OrderBy(item => item.Id).GroupBy(item => item.Family.FamilyName).Select(itemGroup => new GroupingCollection<string, Guest>(itemGroup.Key, itemGroup));
                     break;
             }
 
             // A new collection replaces the old one so the setter raises the change and the
             // ListView rebinds. Group keys are then rewritten, so "Smith" with three guests shows
             // as "Smith - 3".
-            ItemsGrouped = new System.Collections.ObjectModel.ObservableCollection<GroupingCollection<string, Models.Guest>>(sortedList);
+            ItemsGrouped = new ObservableCollection<GroupingCollection<string, Guest>>(sortedList);
 
             // Get the sum for each group
-            foreach (GroupingCollection<string, Models.Guest> group in ItemsGrouped)
+            foreach (GroupingCollection<string, Guest> group in ItemsGrouped)
             {
                 // Update key to include sum
                 group.Key = $"{group.Key} - {group.Count}";
@@ -79,13 +80,13 @@ namespace Braveza.Views
             LabelCount.Text = Items.Count == 1 ? $"{Items.Count} guest" : $"{Items.Count} guests";
         }
 
-        public void AddToCollection(Models.Guest selectedGuest)
+        public void AddToCollection(Guest selectedGuest)
         {
             // If we are editing an existing guest...
             if (selectedGuest.Id > 0)
             {
                 // Remove from collection
-                Models.Guest existingGuest = Items.FirstOrDefault(x => x.Id == selectedGuest.Id);
+                Guest existingGuest = Items.FirstOrDefault(x => x.Id == selectedGuest.Id);
 
                 if (existingGuest != null)
                 {
@@ -115,16 +116,16 @@ namespace Braveza.Views
         private void AddGuestOnClicked(object sender, EventArgs e)
         {
             // Edit details
-            var model = new Models.Guest();
+            var model = new Guest();
             Navigation.PushAsync(new GuestDetail(model));
         }
 
         private void ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            if (e.Item is Models.Guest item)
+            if (e.Item is Guest item)
             {
                 // Edit details
-                var model = new Models.Guest { Id = item.Id, Family = item.Family, FamilyId = item.FamilyId, FoodPrederence = item.FoodPrederence, Alchohol = item.Alchohol, Gender = item.Gender, ImageString = item.ImageString, FirstName = item.FirstName, LastName = item.LastName };
+                var model = new Guest { Id = item.Id, Family = item.Family, FamilyId = item.FamilyId, FoodPrederence = item.FoodPrederence, Alchohol = item.Alchohol, Gender = item.Gender, ImageString = item.ImageString, FirstName = item.FirstName, LastName = item.LastName };
                 Navigation.PushAsync(new GuestDetail(model));
             }
 

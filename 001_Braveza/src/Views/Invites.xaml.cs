@@ -1,6 +1,7 @@
 using Braveza.Helpers;
 using Braveza.Models;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
@@ -27,8 +28,8 @@ namespace Braveza.Views
             }
         }
 
-        private System.Collections.Generic.List<Event> _events;
-        public System.Collections.Generic.List<Event> Events
+        private List<Event> _events;
+        public List<Event> Events
         {
             get => _events;
             set
